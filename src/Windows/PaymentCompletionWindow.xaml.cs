@@ -1,0 +1,106 @@
+using TelteNo.Models;
+using TelteNo.Reporting;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Documents;
+
+namespace TelteNo.Windows
+{
+    public partial class PaymentCompletionWindow : Window
+    {
+        decimal totalAmount;
+        decimal amountPaid;
+        int saleID;
+        decimal change;
+        List<Product> cart;
+
+        /// <summary>
+        /// Paid amount is shown unformatted while total and change use two decimals. Change goes
+        /// negative when paid is below total.
+        /// </summary>
+        public PaymentCompletionWindow(int saleID, decimal totalAmount, decimal amountPaid)
+        {
+            InitializeComponent();
+            this.totalAmount = totalAmount;
+            this.amountPaid = amountPaid;
+
+            TxtPaidAmount.Text = amountPaid.ToString();
+            TxtTotalAmount.Text = totalAmount.ToString("0.00");
+
+            var change = amountPaid - totalAmount;
+            TxtChange.Text = change.ToString("0.00");
+        }
+
+        public PaymentCompletionWindow(decimal totalAmount, decimal amountPaid, string title)
+        {
+            InitializeComponent();
+            this.totalAmount = totalAmount;
+            this.amountPaid = amountPaid;
+
+            TxtBoxTitle.Text = title;
+
+            TxtPaidAmount.Text = amountPaid.ToString();
+            TxtTotalAmount.Text = totalAmount.ToString("0.00");
+
+            var change = amountPaid - totalAmount;
+            TxtChange.Text = change.ToString("0.00");
+
+            Background = System.Windows.Media.Brushes.LightBlue;
+        }
+
+        // Constructor for sale receipt
+        public PaymentCompletionWindow(int saleID, List<Product> cart, decimal amountPaid)
+        {
+            InitializeComponent();
+            this.cart = cart;
+
+            // Total is the undiscounted selling price times quantity, e.g. 2 × 150 + 1 × 80 = 380.
+            // Paid 500 then gives change 120.00.
+            totalAmount = cart.Sum(x => x.ProductSellingPrice * x.ProductQuantity);
+            this.amountPaid = amountPaid;
+
+            TxtPaidAmount.Text = amountPaid.ToString();
+            TxtTotalAmount.Text = totalAmount.ToString("0.00");
+
+            // Calculate and display change for the customer 
+            change = amountPaid - totalAmount;
+            // This constructor keeps change in the field that the receipt reads as the printed
+            // change.
+            TxtChange.Text = change.ToString("0.00");
+            this.saleID = saleID;
+        }
+
+        private void TxtBoxPaidAmount_TextChanged(object sender, System.Windows.Controls.TextChangedEventArgs e)
+        {
+
+        }
+
+        private void BtnNewSale_Click(object sender, RoutedEventArgs e)
+        {
+            // Setting DialogResult closes the window and makes ShowDialog return true. It only
+            // works when the window was opened with ShowDialog.
+            DialogResult = true;
+        }
+
+        private void BtnPrintReciept_Click(object sender, RoutedEventArgs e)
+        {
+            //  Disable buttons to prevent multiple prints/clicks while receipt is being processed
+            BtnPrintReciept.IsEnabled = false;
+            BtnNewSale.IsEnabled = false;
+            // Generate receipt
+            Receipt rec = new Receipt(saleID, cart, Receipt.RECEIPT_TYPE.SALE_RECEIPT, change, amountPaid, 0);
+            // Receipt sends straight to the printer with no dialog, so printing finishes before
+            // the cart is cleared. The cart is the caller's own list, so clearing it also empties
+            // the caller's cart.
+            rec.Print();
+            // Empty the cart
+            cart.Clear();
+
+            //  Enable the buttons again.
+            BtnPrintReciept.IsEnabled = true;
+            BtnNewSale.IsEnabled = true;
+            DialogResult = true;
+        }
+    }
+}
