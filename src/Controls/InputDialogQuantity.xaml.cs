@@ -56,8 +56,7 @@ namespace TelteNo.Controls
 
         private void TxtBoxQuantity_PreviewKeyDown(object sender, KeyEventArgs e)
         {
-            // Every key press is swallowed, so typing cannot change the box.
-            e.Handled = true;
+            // Keys go through to the box; BtnOk_Click refuses what is not a number.
         }
 
         private void BtnClear_Click(object sender, RoutedEventArgs e)

@@ -1,4 +1,3 @@
-using FontAwesome.WPF;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,6 +1,5 @@
 using System;
 using LiveCharts;
-using LiveCharts.Wpf;
 using System.Windows.Controls;
 using System.Printing;
 using System.Security.Cryptography;

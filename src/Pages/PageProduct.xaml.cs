@@ -33,7 +33,7 @@ namespace TelteNo.Pages
         private void BtnAddProduct_Click(object sender, RoutedEventArgs e)
         {
             var product = new Product();
-            var inputDialog = new InputDialogProductDataNav(product, InputDialogProductData.ProductAction.ADD);
+            var inputDialog = new InputDialogProductDataNav(product, Controls.InputDialogProductData.ProductAction.ADD);
             if (inputDialog.ShowDialog() == true)
             {
                 MessageBox.Show(inputDialog.Message);
@@ -49,7 +49,7 @@ namespace TelteNo.Pages
             if (ProductsDG.SelectedItem != null)
             {
                 var product = (Product)ProductsDG.SelectedItem;
-                var inputDialog = new InputDialogProductDataNav(product, InputDialogProductData.ProductAction.UPDATE);
+                var inputDialog = new InputDialogProductDataNav(product, Controls.InputDialogProductData.ProductAction.UPDATE);
                 if (inputDialog.ShowDialog() == true)
                 {
                     MessageBox.Show(inputDialog.Message);

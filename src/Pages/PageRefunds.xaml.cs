@@ -52,6 +52,11 @@ namespace TelteNo.Pages
 
         }
 
+        private void ProductsDGRow_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            ((DataGridRow)sender).IsSelected = true;
+        }
+
         private void BtnDgClick_Click(object sender, RoutedEventArgs e)
         {
             var sendr = (Button)sender;
@@ -229,8 +234,8 @@ namespace TelteNo.Pages
                     cart_original = GetSaleDetails(code);
                     cart_backup = GetSaleDetails(code);
 
-                    // refundAmount is not reset here, so loading another sale without a refund
-                    // keeps adding to the old total.
+                    // Each loaded sale starts its refund from zero.
+                    refundAmount = 0;
                     ProductsDG.ItemsSource = cart_original;
 
                     UpdateSummary();

@@ -1,6 +1,4 @@
-using TelteNo.Manager;
 using TelteNo.Models;
-using TelteNo.Models.Database;
 using TelteNo.Pages;
 using Microsoft.SqlServer.Server;
 using System.Security.Principal;

@@ -55,9 +55,9 @@ namespace TelteNo.Windows
             InitializeComponent();
             this.cart = cart;
 
-            // Total is the undiscounted selling price times quantity, e.g. 2 × 150 + 1 × 80 = 380.
-            // Paid 500 then gives change 120.00.
-            totalAmount = cart.Sum(x => x.ProductSellingPrice * x.ProductQuantity);
+            // Total is what the customer pays: the sum of the lines' ProductTotal, discount and tax
+            // applied.
+            totalAmount = cart.Sum(x => x.ProductTotal);
             this.amountPaid = amountPaid;
 
             TxtPaidAmount.Text = amountPaid.ToString();

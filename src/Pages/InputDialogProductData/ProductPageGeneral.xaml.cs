@@ -1,4 +1,4 @@
-using TelteNo.Controls.InputDialogProductData;
+using ProductAction = TelteNo.Controls.InputDialogProductData.ProductAction;
 using TelteNo.Controls.Inputs;
 using TelteNo.Models;
 using TelteNo.Pages.ProductInputPages;
