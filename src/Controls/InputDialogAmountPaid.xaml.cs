@@ -37,9 +37,8 @@ namespace TelteNo.Controls
                     MessageBox.Show("Entered Amount is less than the Total Amount");
                 else
                 {
-                    // The ledger gets the total, not the amount paid, rounded to a whole number
-                    // with ties to even: 12.5 becomes 12, 13.5 becomes 14.
-                    Ledger.Credit(Convert.ToInt32(this.amount));
+                    // The ledger gets the total, not the amount paid, fractions included.
+                    Ledger.Credit(this.amount);
                     AmountPaid = decimal.Parse(TxtBoxPaidAmount.Text);
                     this.DialogResult = true;
                 }

@@ -202,11 +202,10 @@ namespace TelteNo.Controls
 
             catch (Exception ex)
             {
-                // Any save exception still closes with DialogResult true, so callers must read
-                // Message to tell success from failure.
+                // A save exception is shown and the dialog stays open, so it is not taken as saved.
                 this.Message = ex.Message;
 
-                this.DialogResult = true;
+                MessageBox.Show(ex.Message);
             }
 
         }

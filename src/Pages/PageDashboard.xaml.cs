@@ -64,7 +64,7 @@ namespace TelteNo.Pages
                                                                     join sd in salesDetails
                                                                     on Convert.ToInt32(s.SaleID) equals Convert.ToInt32(sd.SaleID)
                                                                     select new { s.SaleID, s.SaleDate, sd.SaleDetailsTotal })
-                                                                    .Where(x => x.SaleDate.Month == DateTime.Now.Month)
+                                                                    .Where(x => x.SaleDate.Month == DateTime.Now.Month && x.SaleDate.Year == DateTime.Now.Year)
                                                                     .Sum(x => x.SaleDetailsTotal).ToString("0.00"));
 
             TxtTotalProfitToday.SubTitle = "¥ " + Convert.ToString((from s in sales
@@ -75,7 +75,7 @@ namespace TelteNo.Pages
                                                                     .Sum(x => x.SaleDetailsProfit).ToString("0.00"));
 
             TxtTotalExpenseThisMonth.SubTitle = "¥ " + Convert.ToString((from x in expenses
-                                                                         where x.ExpenseDate.Month == DateTime.Now.Month
+                                                                         where x.ExpenseDate.Month == DateTime.Now.Month && x.ExpenseDate.Year == DateTime.Now.Year
                                                                          select x.ExpenseAmount)
                                                                          .Sum());
 
@@ -99,14 +99,15 @@ namespace TelteNo.Pages
                                          .Where(x => x.SaleDate <= DateTime.Today)
                                          .OrderByDescending(s => s.SaleDate).ToList();
 
-            // The key is the month number 1–12, and only months up to the current one are kept.
+            // The key is the first day of the month, so each year's months stay apart, and months
+            // after the current one are dropped.
             MonthlySalesDG.ItemsSource = ((from s in sales
                                          join sd in salesDetails
                                          on Convert.ToInt32(s.SaleID) equals Convert.ToInt32(sd.SaleID)
                                          select new { s.SaleID, s.SaleDate, sd.SaleDetailsTotal })
-                                         .GroupBy(c => c.SaleDate.Date.Month)
+                                         .GroupBy(c => new DateTime(c.SaleDate.Year, c.SaleDate.Month, 1))
                                          .Select(g => new { SaleDate = g.Key, SaleAmount = g.Sum(s => s.SaleDetailsTotal).ToString("0.00") }))
-                                         .Where(x => x.SaleDate <= DateTime.Today.Month)
+                                         .Where(x => x.SaleDate <= DateTime.Today)
                                          .OrderByDescending(s => s.SaleDate).ToList();
             // This lets the XAML bind to the chart properties declared below.
             DataContext = this;

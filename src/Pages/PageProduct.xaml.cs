@@ -129,11 +129,11 @@ namespace TelteNo.Pages
         }
 
         /// <summary>
-        /// Buttons are disabled whenever the grid loses focus, including when focus moves to those
-        /// buttons.
+        /// Buttons are disabled whenever the grid loses focus, except to a click on one of them.
         /// </summary>
         private void ProductsDG_LostFocus(object sender, RoutedEventArgs e)
         {
+            if (BtnEditProduct.IsMouseOver || BtnDeleteProduct.IsMouseOver || BtnPrintLabel.IsMouseOver) return;
             BtnEditProduct.IsEnabled = false;
             BtnDeleteProduct.IsEnabled = false;
             BtnPrintLabel.IsEnabled = false;

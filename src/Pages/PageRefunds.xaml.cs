@@ -16,8 +16,8 @@ namespace TelteNo.Pages
     public partial class PageRefunds : Page
     {
         /// <summary>
-        /// These lists are loaded once when the page is created; sales or products added later are
-        /// not seen until a new page instance exists.
+        /// Products are loaded once when the page is created; the sale details are read again for
+        /// each sale loaded, so quantities already refunded are not offered twice.
         /// </summary>
         private static ProductDAO productDAO = new ProductDAO();
         private List<Product> products = productDAO.GetAllProducts();
@@ -169,7 +169,8 @@ namespace TelteNo.Pages
 
                 MessageBox.Show("Refund Completed, please wait for the receipt to print");
 
-                //print receipt
+                // print receipt: the details read when the sale was loaded hold the quantities sold,
+                // and each line lists what goes back, the quantity sold less the quantity kept.
                 var products = GetSaleDetails(_saleID);
                 var returned = new List<Product>();
 
@@ -182,7 +183,7 @@ namespace TelteNo.Pages
                         ProductSellingTax = x.Tax,
                         ProductDiscount = x.Discount,
                         ProductSellingPrice = x.UnitPrice,
-                        ProductQuantity = x.Quantity
+                        ProductQuantity = x.Quantity - cart_original.First(c => c.ProductCode == x.ProductCode).Quantity
                     });
                 }
 
@@ -229,6 +230,7 @@ namespace TelteNo.Pages
                 if (isInt)
                 {
                     _saleID = code;
+                    saleDetails = saleDetailsDAO.GetAllSaleDetails();
                     // Both lists come from separate GetSaleDetails calls, so changing
                     // cart_original rows never alters cart_backup.
                     cart_original = GetSaleDetails(code);

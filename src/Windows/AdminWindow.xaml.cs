@@ -25,8 +25,7 @@ namespace TelteNo.Windows
         }
 
         /// <summary>
-        /// Only DASHBOARD, REFUND and DEFAULT have their own case. PRODUCT, INVENTORY, SALE and
-        /// EXPENSE all open the sales page, and DEFAULT opens inventory.
+        /// Each type opens its own page; SALE takes the default case, and DEFAULT opens inventory.
         /// </summary>
         public AdminWindow(PageType type)
         {
@@ -37,6 +36,15 @@ namespace TelteNo.Windows
             {
                 case PageType.DASHBOARD:
                     MainFrame.Content = new PageDashboard();
+                    break;
+                case PageType.PRODUCT:
+                    MainFrame.Content = new PageProduct();
+                    break;
+                case PageType.INVENTORY:
+                    MainFrame.Content = new PageInventory();
+                    break;
+                case PageType.EXPENSE:
+                    MainFrame.Content = new PageExpense();
                     break;
                 case PageType.REFUND:
                     MainFrame.Content = new PageRefunds();

@@ -13,7 +13,8 @@ namespace TelteNo.Windows
         decimal amountPaid;
         int saleID;
         decimal change;
-        List<Product> cart;
+        // Empty unless a cart is handed in, so the amount-only windows print a receipt with no lines.
+        List<Product> cart = new List<Product>();
 
         /// <summary>
         /// Paid amount is shown unformatted while total and change use two decimals. Change goes
@@ -24,11 +25,12 @@ namespace TelteNo.Windows
             InitializeComponent();
             this.totalAmount = totalAmount;
             this.amountPaid = amountPaid;
+            this.saleID = saleID;
 
             TxtPaidAmount.Text = amountPaid.ToString();
             TxtTotalAmount.Text = totalAmount.ToString("0.00");
 
-            var change = amountPaid - totalAmount;
+            change = amountPaid - totalAmount;
             TxtChange.Text = change.ToString("0.00");
         }
 
@@ -43,7 +45,7 @@ namespace TelteNo.Windows
             TxtPaidAmount.Text = amountPaid.ToString();
             TxtTotalAmount.Text = totalAmount.ToString("0.00");
 
-            var change = amountPaid - totalAmount;
+            change = amountPaid - totalAmount;
             TxtChange.Text = change.ToString("0.00");
 
             Background = System.Windows.Media.Brushes.LightBlue;
@@ -65,8 +67,7 @@ namespace TelteNo.Windows
 
             // Calculate and display change for the customer 
             change = amountPaid - totalAmount;
-            // This constructor keeps change in the field that the receipt reads as the printed
-            // change.
+            // Change is kept in the field that the receipt reads as the printed change.
             TxtChange.Text = change.ToString("0.00");
             this.saleID = saleID;
         }

@@ -23,8 +23,9 @@ namespace TelteNo.Controls.Inputs
 
         private void ClDateOfReturn_SelectedDatesChanged(object sender, SelectionChangedEventArgs e)
         {
-            // Retrieve the selected date from the Calendar control
-            DateSelected = (DateTime)ClDateOfReturn.SelectedDate;
+            // Retrieve the selected date from the Calendar control; a cleared selection gives the
+            // default value, which the caller takes as no date picked.
+            DateSelected = ClDateOfReturn.SelectedDate ?? default;
             // Format the DateSelected and print it using the TxtSelectedDate textbox
             TxtSelectedDate.Text = "Payment Date:  " + DateSelected.ToString("dd/MM/yyyy");
         }

@@ -27,9 +27,9 @@ namespace TelteNo.Pages.InputDialogProductData
             // On update the stored expiry date is shown; a new product defaults to one year from
             // today so the field is never empty.
             if (_action == ProductAction.UPDATE)
-                TxtDatePicker.Text = _product.ProductExpiryDate.ToString("M/d/yyyy");
+                TxtDatePicker.Text = _product.ProductExpiryDate.ToString("d");
             else
-                TxtDatePicker.Text = DateTime.Now.AddYears(1).Date.ToString("M/d/yyyy");
+                TxtDatePicker.Text = DateTime.Now.AddYears(1).Date.ToString("d");
 
             TxtBoxProductName.Text = _product.ProductName;
             TxtBoxProductQuantity.Text = _product.ProductQuantity.ToString();
@@ -43,8 +43,8 @@ namespace TelteNo.Pages.InputDialogProductData
             {
                 ValidateEmptyFields();
                 ValidateNumericFields();
-                // Parsing uses the current culture, so the "M/d/yyyy" text written above only
-                // round-trips where that culture reads month first.
+                // The text above is written in the current culture's short date form, which this
+                // parse reads back in any culture.
                 bool success = DateTime.TryParse(TxtDatePicker.Text, out DateTime expiryDate);
                 if (!success) throw new Exception("Product expiry not in valid format");
 
