@@ -26,7 +26,7 @@ namespace TelteNo.Tests.Models
             Assert.Equal(120, Ledger.Balance);
             Assert.Equal("120", File.ReadAllText(@".\LedgerBalance.txt"));
 
-            // A sale total with cents is credited whole, in the balance and in its file.
+            // A sale total with cents is credited cents included, in the balance and in its file.
             Ledger.Credit(12.5m);
             Assert.Equal(132.5m, Ledger.Balance);
             Assert.Equal(132.5m, decimal.Parse(File.ReadAllText(@".\LedgerBalance.txt")));
