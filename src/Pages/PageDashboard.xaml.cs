@@ -44,47 +44,46 @@ namespace TelteNo.Pages
             TxtTotalSalesThisMonth.Title += $" ({DateTime.Now.ToString("MMM")})";
             TxtTotalExpenseThisMonth.Title += $" ({DateTime.Now.ToString("MMM")})";
 
-            // Both join keys go through Convert.ToInt32 so IDs of different types can match; a
-            // non-numeric ID throws. Sum over no rows gives 0, shown as "¥ 0". The "0" format
-            // rounds to whole units, e.g. 1234.56 becomes "1235".
-            TxtTotalSaleToday.SubTitle = "¥ " + Convert.ToString((from s in sales
+            // Sum over no rows gives 0, shown as "¥ 0". The "0" format rounds to whole units, e.g.
+            // 1234.56 becomes "1235".
+            TxtTotalSaleToday.SubTitle = "¥ " + (from s in sales
                                                                join sd in salesDetails
-                                                               on Convert.ToInt32(s.SaleID) equals Convert.ToInt32(sd.SaleID)
+                                                               on s.SaleID equals sd.SaleID
                                                                select new { s.SaleID, s.SaleDate, sd.SaleDetailsTotal })
                                                                .Where(x => x.SaleDate == DateTime.Today.Date)
-                                                               .Sum(x => x.SaleDetailsTotal).ToString("0"));
+                                                               .Sum(x => x.SaleDetailsTotal).ToString("0");
 
             // ExpenseDate is cut to its date part, so an expense at any time today is counted.
-            TxtTotalExpenseToday.SubTitle = "¥ " + Convert.ToString((from x in expenses
+            TxtTotalExpenseToday.SubTitle = "¥ " + (from x in expenses
                                                                      where x.ExpenseDate.Date == DateTime.Today
                                                                      select x.ExpenseAmount)
-                                                                     .Sum().ToString("0"));
+                                                                     .Sum().ToString("0");
 
-            TxtTotalSalesThisMonth.SubTitle = "¥ " + Convert.ToString((from s in sales
+            TxtTotalSalesThisMonth.SubTitle = "¥ " + (from s in sales
                                                                     join sd in salesDetails
-                                                                    on Convert.ToInt32(s.SaleID) equals Convert.ToInt32(sd.SaleID)
+                                                                    on s.SaleID equals sd.SaleID
                                                                     select new { s.SaleID, s.SaleDate, sd.SaleDetailsTotal })
                                                                     .Where(x => x.SaleDate.Month == DateTime.Now.Month && x.SaleDate.Year == DateTime.Now.Year)
-                                                                    .Sum(x => x.SaleDetailsTotal).ToString("0.00"));
+                                                                    .Sum(x => x.SaleDetailsTotal).ToString("0.00");
 
-            TxtTotalProfitToday.SubTitle = "¥ " + Convert.ToString((from s in sales
+            TxtTotalProfitToday.SubTitle = "¥ " + (from s in sales
                                                                     join sd in salesDetails
-                                                                    on Convert.ToInt32(s.SaleID) equals Convert.ToInt32(sd.SaleID)
+                                                                    on s.SaleID equals sd.SaleID
                                                                     select new { s.SaleID, s.SaleDate, sd.SaleDetailsProfit })
                                                                     .Where(x => x.SaleDate == DateTime.Today.Date)
-                                                                    .Sum(x => x.SaleDetailsProfit).ToString("0.00"));
+                                                                    .Sum(x => x.SaleDetailsProfit).ToString("0.00");
 
             TxtTotalExpenseThisMonth.SubTitle = "¥ " + Convert.ToString((from x in expenses
                                                                          where x.ExpenseDate.Month == DateTime.Now.Month && x.ExpenseDate.Year == DateTime.Now.Year
                                                                          select x.ExpenseAmount)
                                                                          .Sum());
 
-            TxtTotalNumberOfTransactions.SubTitle = (from x in sales where x.SaleDate == DateTime.Today select sales).Count().ToString();
+            TxtTotalNumberOfTransactions.SubTitle = (from x in sales where x.SaleDate == DateTime.Today select x).Count().ToString();
 
             // This is a group join, so a product with no sales still appears with ProductSold 0.
             // Only the five with the highest quantity are kept.
             TopProductsDG.ItemsSource = ((from p in products
-                                      join sd in salesDetails on Convert.ToInt32(p.ProductCode) equals Convert.ToInt32(sd.ProductCode) into outer
+                                      join sd in salesDetails on p.ProductCode equals sd.ProductCode into outer
                                       select new { ProductName = p.ProductName, ProductSold = outer.Sum(x => x.Quantity) })
                                       .OrderByDescending(x => x.ProductSold)).Take(5).ToList();
 
@@ -92,7 +91,7 @@ namespace TelteNo.Pages
             // comes first. The amount is already a string like "250.00".
             DailySalesDG.ItemsSource = ((from s in sales
                                          join sd in salesDetails
-                                         on Convert.ToInt32(s.SaleID) equals Convert.ToInt32(sd.SaleID)
+                                         on s.SaleID equals sd.SaleID
                                          select new { s.SaleID, s.SaleDate, sd.SaleDetailsTotal })
                                          .GroupBy(c => c.SaleDate)
                                          .Select(g => new { SaleDate = g.Key, SaleAmount = g.Sum(s => s.SaleDetailsTotal).ToString("0.00") }))
@@ -103,7 +102,7 @@ namespace TelteNo.Pages
             // after the current one are dropped.
             MonthlySalesDG.ItemsSource = ((from s in sales
                                          join sd in salesDetails
-                                         on Convert.ToInt32(s.SaleID) equals Convert.ToInt32(sd.SaleID)
+                                         on s.SaleID equals sd.SaleID
                                          select new { s.SaleID, s.SaleDate, sd.SaleDetailsTotal })
                                          .GroupBy(c => new DateTime(c.SaleDate.Year, c.SaleDate.Month, 1))
                                          .Select(g => new { SaleDate = g.Key, SaleAmount = g.Sum(s => s.SaleDetailsTotal).ToString("0.00") }))

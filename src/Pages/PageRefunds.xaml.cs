@@ -120,8 +120,8 @@ namespace TelteNo.Pages
         {
             // query to join all tables
             var queryJoin = saleDetails.Join(products,
-                s => Convert.ToInt32(s.ProductCode),
-                p => Convert.ToInt32(p.ProductCode),
+                s => s.ProductCode,
+                p => p.ProductCode,
                 (s, p) => new ProductDGHandler()
                 {
                     SaleID = s.SaleID,

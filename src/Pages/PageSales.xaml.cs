@@ -63,11 +63,10 @@ namespace TelteNo.Pages
         /// </summary>
         private List<PageRefunds.ProductDGHandler> GetSaleDetails(int Id)
         {
-            // The join converts both product codes to int, so a code that is not numeric throws
-            // here. A detail whose product is not in the cache drops out of the receipt.
+            // A detail whose product is not in the cache drops out of the receipt.
             List<PageRefunds.ProductDGHandler> _query = (from s in saleDetails
                                                          join p in products
-                                                         on Convert.ToInt32(s.ProductCode) equals Convert.ToInt32(p.ProductCode)
+                                                         on s.ProductCode equals p.ProductCode
                                                          select new PageRefunds.ProductDGHandler
                                                          {
                                                              SaleID = s.SaleID,

@@ -133,7 +133,7 @@ namespace TelteNo.Models.DAO
         /// Draws a value from the database sequence; each call uses up a number even if it is never
         /// saved.
         /// </summary>
-        internal object GetNextCreditID()
+        internal int GetNextCreditID()
         {
             using (SqlConnection sqlConnection = new SqlConnection(DBConnection.GetConnectionString()))
             {

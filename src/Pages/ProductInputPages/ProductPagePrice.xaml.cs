@@ -69,7 +69,7 @@ namespace TelteNo.Pages.ProductInputPages
                             }
                             // If AddProduct returns false, the dialog stays open and no message is
                             // set.
-                            if (productsDAO.AddProduct((Models.Product)_product))
+                            if (productsDAO.AddProduct(_product))
                             {
                                 inputDialog.Message = "Product Added Successfully";
                                 inputDialog.DialogResult = true;
