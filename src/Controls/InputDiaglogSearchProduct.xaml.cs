@@ -60,7 +60,7 @@ namespace TelteNo.Controls
                 int productCode;
                 // TryParse leaves productCode at 0 for non-numeric text; the code match below uses
                 // it either way.
-                bool flag = int.TryParse(TxtBoxSearch.Text, out productCode);
+                int.TryParse(TxtBoxSearch.Text, out productCode);
 
 
                 try

@@ -72,7 +72,7 @@ namespace TelteNo.Controls
             decimal result;
 
             // Unparseable text leaves result at 0, so the button amount starts from zero.
-            bool status = decimal.TryParse(this.TxtBoxPaidAmount.Text, out result);
+            decimal.TryParse(this.TxtBoxPaidAmount.Text, out result);
             
             // Cancel also routes here; its name matches no case, so it only refocuses.
             switch (btn.Name)

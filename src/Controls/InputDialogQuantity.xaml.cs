@@ -61,8 +61,8 @@ namespace TelteNo.Controls
 
         private void BtnClear_Click(object sender, RoutedEventArgs e)
         {
-            // "1" is a literal format, so this always yields "1"; Clear resets to one.
-            this.TxtBoxQuantity.Text = (0).ToString("1");
+            // Clear resets to one.
+            this.TxtBoxQuantity.Text = "1";
             this.TxtBoxQuantity.Focus();
             this.TxtBoxQuantity.SelectAll();
         }

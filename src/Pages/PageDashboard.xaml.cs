@@ -47,31 +47,31 @@ namespace TelteNo.Pages
             // Sum over no rows gives 0, shown as "¥ 0". The "0" format rounds to whole units, e.g.
             // 1234.56 becomes "1235".
             TxtTotalSaleToday.SubTitle = "¥ " + (from s in sales
-                                                               join sd in salesDetails
-                                                               on s.SaleID equals sd.SaleID
-                                                               select new { s.SaleID, s.SaleDate, sd.SaleDetailsTotal })
-                                                               .Where(x => x.SaleDate == DateTime.Today.Date)
-                                                               .Sum(x => x.SaleDetailsTotal).ToString("0");
+                                               join sd in salesDetails
+                                               on s.SaleID equals sd.SaleID
+                                               select new { s.SaleID, s.SaleDate, sd.SaleDetailsTotal })
+                                               .Where(x => x.SaleDate == DateTime.Today.Date)
+                                               .Sum(x => x.SaleDetailsTotal).ToString("0");
 
             // ExpenseDate is cut to its date part, so an expense at any time today is counted.
             TxtTotalExpenseToday.SubTitle = "¥ " + (from x in expenses
-                                                                     where x.ExpenseDate.Date == DateTime.Today
-                                                                     select x.ExpenseAmount)
-                                                                     .Sum().ToString("0");
+                                                     where x.ExpenseDate.Date == DateTime.Today
+                                                     select x.ExpenseAmount)
+                                                     .Sum().ToString("0");
 
             TxtTotalSalesThisMonth.SubTitle = "¥ " + (from s in sales
-                                                                    join sd in salesDetails
-                                                                    on s.SaleID equals sd.SaleID
-                                                                    select new { s.SaleID, s.SaleDate, sd.SaleDetailsTotal })
-                                                                    .Where(x => x.SaleDate.Month == DateTime.Now.Month && x.SaleDate.Year == DateTime.Now.Year)
-                                                                    .Sum(x => x.SaleDetailsTotal).ToString("0.00");
+                                                    join sd in salesDetails
+                                                    on s.SaleID equals sd.SaleID
+                                                    select new { s.SaleID, s.SaleDate, sd.SaleDetailsTotal })
+                                                    .Where(x => x.SaleDate.Month == DateTime.Now.Month && x.SaleDate.Year == DateTime.Now.Year)
+                                                    .Sum(x => x.SaleDetailsTotal).ToString("0.00");
 
             TxtTotalProfitToday.SubTitle = "¥ " + (from s in sales
-                                                                    join sd in salesDetails
-                                                                    on s.SaleID equals sd.SaleID
-                                                                    select new { s.SaleID, s.SaleDate, sd.SaleDetailsProfit })
-                                                                    .Where(x => x.SaleDate == DateTime.Today.Date)
-                                                                    .Sum(x => x.SaleDetailsProfit).ToString("0.00");
+                                                    join sd in salesDetails
+                                                    on s.SaleID equals sd.SaleID
+                                                    select new { s.SaleID, s.SaleDate, sd.SaleDetailsProfit })
+                                                    .Where(x => x.SaleDate == DateTime.Today.Date)
+                                                    .Sum(x => x.SaleDetailsProfit).ToString("0.00");
 
             TxtTotalExpenseThisMonth.SubTitle = "¥ " + Convert.ToString((from x in expenses
                                                                          where x.ExpenseDate.Month == DateTime.Now.Month && x.ExpenseDate.Year == DateTime.Now.Year

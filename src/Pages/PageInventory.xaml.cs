@@ -64,7 +64,7 @@ namespace TelteNo.Pages
 
         private void PrintInventoryReport(List<Product> products)
         {
-            InventoryReport inventoryReport = new InventoryReport(products);
+            new InventoryReport(products);
         }
 
         private void UpdateDataGridView(IEnumerable<Product> products)

@@ -43,9 +43,8 @@ namespace TelteNo.Pages
 
         private void BtnReset_Click(object sender, RoutedEventArgs e)
         {
-            int balance = 0;
             // Sets the balance to zero without asking for confirmation.
-            Ledger.SetBalance(balance);
+            Ledger.SetBalance(0);
             TxtSubtitle.Text = $"¥ {Ledger.Balance:N0}";
         }
     }

@@ -157,7 +157,7 @@ namespace TelteNo.Pages
 
                     // When the text is not a number, productCode is 0, so items with code 0 also
                     // match alongside barcode matches.
-                    bool isInt = int.TryParse(TxtBoxSearch.Text, out int productCode);
+                    int.TryParse(TxtBoxSearch.Text, out int productCode);
                     ProductsDG.ItemsSource = _cachedList.Where(x => x.ProductBarcode.Contains(TxtBoxSearch.Text, System.StringComparison.OrdinalIgnoreCase)
                     || x.ProductCode == productCode);
                 }

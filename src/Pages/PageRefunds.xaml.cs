@@ -119,7 +119,7 @@ namespace TelteNo.Pages
         private List<ProductDGHandler> GetSaleDetails(int Id)
         {
             // query to join all tables
-            var queryJoin = saleDetails.Join(products,
+            return saleDetails.Join(products,
                 s => s.ProductCode,
                 p => p.ProductCode,
                 (s, p) => new ProductDGHandler()
@@ -134,8 +134,6 @@ namespace TelteNo.Pages
                     Total = s.Quantity * s.UnitPrice
                 })
                 .Where(x => x.SaleID == Id).OrderBy(x => x.ProductCode).ToList();
-
-            return queryJoin;
         }
 
 
@@ -200,8 +198,7 @@ namespace TelteNo.Pages
         private void Reset()
         {
             ProductsDG.ItemsSource = null;
-            // new decimal() is 0.
-            refundAmount = new decimal();
+            refundAmount = 0;
             _saleID = 0;
             // cart_backup is null until a sale has been loaded.
             cart_backup?.Clear();

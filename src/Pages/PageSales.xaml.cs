@@ -51,8 +51,6 @@ namespace TelteNo.Pages
             // replaced; the button is only enabled for a real row.
             if (SalesDG.SelectedItem != null && SalesDG.SelectedIndex != -1)
             {
-              int saleId = ((Models.Sale)SalesDG.SelectedValue).SaleID;
-              
               BtnPrintDuplicateReceipt.IsEnabled = true;
             }
         }
@@ -64,24 +62,23 @@ namespace TelteNo.Pages
         private List<PageRefunds.ProductDGHandler> GetSaleDetails(int Id)
         {
             // A detail whose product is not in the cache drops out of the receipt.
-            List<PageRefunds.ProductDGHandler> _query = (from s in saleDetails
-                                                         join p in products
-                                                         on s.ProductCode equals p.ProductCode
-                                                         select new PageRefunds.ProductDGHandler
-                                                         {
-                                                             SaleID = s.SaleID,
-                                                             ProductCode = s.ProductCode,
-                                                             ProductName = p.ProductName,
-                                                             Quantity = s.Quantity,
-                                                             UnitPrice = s.UnitPrice,
-                                                             Tax = s.Tax,
-                                                             Discount = s.Discount,
-                                                             Total = s.Quantity * s.UnitPrice
-                                                         } into productDGHandlers
-                                                         where productDGHandlers.SaleID == Id
-                                                         orderby productDGHandlers.ProductCode
-                                                         select productDGHandlers).ToList();
-            return _query;
+            return (from s in saleDetails
+                   join p in products
+                   on s.ProductCode equals p.ProductCode
+                   select new PageRefunds.ProductDGHandler
+                   {
+                       SaleID = s.SaleID,
+                       ProductCode = s.ProductCode,
+                       ProductName = p.ProductName,
+                       Quantity = s.Quantity,
+                       UnitPrice = s.UnitPrice,
+                       Tax = s.Tax,
+                       Discount = s.Discount,
+                       Total = s.Quantity * s.UnitPrice
+                   } into productDGHandlers
+                   where productDGHandlers.SaleID == Id
+                   orderby productDGHandlers.ProductCode
+                   select productDGHandlers).ToList();
         }
 
 
@@ -109,7 +106,7 @@ namespace TelteNo.Pages
                     int saleID;
                     // When parsing fails, saleID stays 0, so the filter only matches a sale whose
                     // ID is 0.
-                    bool result = Int32.TryParse(TxtBoxSearch.Text, out saleID);
+                    Int32.TryParse(TxtBoxSearch.Text, out saleID);
                     // ItemsSource is cleared first so the grid rebinds even when the new source
                     // looks the same.
                     SalesDG.ItemsSource = null;
