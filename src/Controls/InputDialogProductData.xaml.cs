@@ -50,11 +50,11 @@ namespace TelteNo.Controls
             this.InitializeComponent();
 
             SetTabIndex();
-            string action1 = "Update Product";
+            string title = "Update Product";
             this._product = P;
             _action = action;
-            this.TxtTitle.Text = action1;
-            this.Title = action1;
+            this.TxtTitle.Text = title;
+            this.Title = title;
 
             BtnSave.Background = Brushes.LightYellow;
             

@@ -59,7 +59,7 @@ namespace TelteNo.Pages
 
         private void BtnDgClick_Click(object sender, RoutedEventArgs e)
         {
-            var sendr = (Button)sender;
+            var button = (Button)sender;
             var item_updated_state = (ProductDGHandler)ProductsDG.SelectedValue;
 
             // First throws if the selected row has no match in cart_backup, and SelectedValue must
@@ -67,7 +67,7 @@ namespace TelteNo.Pages
             var item_original_state = cart_backup.Where(x => x.ProductCode == item_updated_state.ProductCode).First();
 
 
-            switch (sendr.Content as String)
+            switch (button.Content as String)
             {
                 // Counts can range from 0 to the sold quantity. Each step changes refundAmount by
                 // one unit's net price: with UnitPrice 10, Discount 0.1 and Tax 0.2, that is 10 *
