@@ -37,7 +37,7 @@ namespace TelteNo.Controls
             // separator.
             this.TxtBoxExpiryDate.Text = DateTime.Now.AddYears(1).Date.ToString("yyyy/MM/dd");
             ProductDAO pdao = new ProductDAO();
-            this.TxtBoxProductCode.Text = pdao.GetNextProductID().ToString().PadLeft(13, '0');
+            this.TxtBoxProductCode.Text = ProjectApp.FormatID(pdao.GetNextProductID());
             this.TxtBoxProductCode.IsEnabled = false;
             this.TxtBoxProductBarcode.Focus();
         }

@@ -36,7 +36,7 @@ namespace TelteNo.Controls.Inputs
             SetTabIndex();
             _action = action;
             CustomerDAO customerDAO = new CustomerDAO();
-            TxtBoxCustomerID.Text =customerDAO.GetNextCustomerID().ToString().PadLeft(13, '0');
+            TxtBoxCustomerID.Text =ProjectApp.FormatID(customerDAO.GetNextCustomerID());
             TxtBoxCustomerID.IsEnabled = false;
             TxtBoxCustomerName.Focus();
         }
@@ -56,7 +56,7 @@ namespace TelteNo.Controls.Inputs
             BtnSave.Background = Brushes.LightYellow;
 
 
-            TxtBoxCustomerID.Text = C.CustomerID.ToString().PadLeft(13, '0');
+            TxtBoxCustomerID.Text = ProjectApp.FormatID(C.CustomerID);
             TxtBoxCustomerName.Text = C.CustomerName;
             TxtBoxCustsomerPhone.Text = C.CustomerPhone.ToString();
             TxtBoxCustomerEmail.Text = C.CustomerEmail.ToString();

@@ -37,7 +37,7 @@ namespace TelteNo.Controls.Inputs
            // text is not always slash-separated.
            TxtBoxExpenseDate.Text = DateTime.Now.Date.ToString("yyyy/MM/dd");
             ExpenseDAO expenseDAO = new ExpenseDAO();
-            TxtBoxExpenseID.Text = expenseDAO.GetNextExpenseID().ToString().PadLeft(13, '0');
+            TxtBoxExpenseID.Text = ProjectApp.FormatID(expenseDAO.GetNextExpenseID());
             TxtBoxExpenseID.IsEnabled = false;
             TxtBoxExpenseAmount.Focus();
         }

@@ -31,13 +31,13 @@ namespace TelteNo.Pages.InputDialogProductData
                 TxtBoxProductBarcode.Focus();
                 // Padded with zeros to 13 digits for display only, for example 42 becomes
                 // 0000000000042. The product keeps the plain int.
-                TxtBoxProductCode.Text = _product.ProductCode.ToString().PadLeft(13, '0');
+                TxtBoxProductCode.Text = Models.ProjectApp.FormatID(_product.ProductCode);
             }
             else
             {
                 TxtBoxProductBarcode.Text = _product.ProductBarcode;
                 _product.ProductCode = nextID;
-                TxtBoxProductCode.Text = _product.ProductCode.ToString().PadLeft(13, '0');
+                TxtBoxProductCode.Text = Models.ProjectApp.FormatID(_product.ProductCode);
                 TxtBoxProductCode.IsEnabled = false;
                 TxtBoxProductBarcode.Focus();
 
