@@ -1,8 +1,6 @@
 using TelteNo.Models;
-using TelteNo.Models.DAO;
 using TelteNo.Pages.InputDialogProductData;
 using System.Windows;
-using System.Windows.Controls;
 
 namespace TelteNo.Controls
 {

@@ -1,4 +1,3 @@
-using TelteNo.Models;
 using System;
 using System.Linq;
 using System.Windows;

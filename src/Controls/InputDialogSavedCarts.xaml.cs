@@ -2,8 +2,6 @@ using TelteNo.Models;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Documents;
 
 namespace TelteNo.Controls
 {

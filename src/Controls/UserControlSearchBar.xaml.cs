@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Windows.Threading;
 using System.Windows.Controls;
-using System.Windows;
 
 namespace TelteNo.Controls
 {

@@ -1,5 +1,3 @@
-using TelteNo.Models;
-using TelteNo.Models.DAO;
 using System.Windows.Controls;
 
 namespace TelteNo.Controls

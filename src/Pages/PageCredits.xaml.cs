@@ -1,5 +1,3 @@
-using TelteNo.Models;
-using TelteNo.Models.DAO;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,14 +1,9 @@
 using System;
 using LiveCharts;
 using System.Windows.Controls;
-using System.Printing;
-using System.Security.Cryptography;
-using System.Windows.Automation.Peers;
-using System.Windows.Ink;
 using TelteNo.Models.DAO;
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows.Media.Animation;
 using TelteNo.Models;
 
 namespace TelteNo.Pages

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using TelteNo.Controls;
 using TelteNo.Controls.Inputs;
 using TelteNo.Models;
 using TelteNo.Models.DAO;

@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using TelteNo.Controls.Inputs;
 using TelteNo.Models;
-using TelteNo.Models.DAO;
 
 namespace TelteNo.Pages
 {

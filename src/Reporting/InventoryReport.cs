@@ -1,5 +1,4 @@
 using NetBarcode;
-using TelteNo.Models;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,7 +1,4 @@
-using TelteNo.Models;
 using TelteNo.Pages;
-using Microsoft.SqlServer.Server;
-using System.Security.Principal;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -3,7 +3,6 @@ using TelteNo.Reporting;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using System.Windows.Documents;
 
 namespace TelteNo.Windows
 {

@@ -2,7 +2,6 @@ using TelteNo.Models;
 using TelteNo.Models.DAO;
 using System;
 using System.Windows;
-using System.Windows.Controls;
 using System.Windows.Media;
 
 namespace TelteNo.Controls.Inputs

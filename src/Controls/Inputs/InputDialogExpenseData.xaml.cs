@@ -3,7 +3,6 @@ using TelteNo.Models.DAO;
 using System;
 using System.Linq;
 using System.Windows;
-using System.Windows.Controls;
 using System.Windows.Media;
 using static TelteNo.Models.Expense;
 
