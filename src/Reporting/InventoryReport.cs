@@ -65,7 +65,7 @@ namespace TelteNo.Reporting
             // {0} is the current time as month/day/year with a 12-hour clock and AM/PM. The
             // one-row table with a 0.01 font size and black background draws a thin rule under the
             // header.
-            return string.Format(@"<FlowDocument FontFamily=""Seogue UI"" FontSize=""12"" ColumnWidth=""500"" ColumnGap=""30"" Name=""FlowDoc"" xmlns=""http://schemas.microsoft.com/winfx/2006/xaml/presentation""><Paragraph TextAlignment=""Center"" FontSize=""15""><Bold><Underline FontSize=""12"">Corner Grocery Store</Underline></Bold></Paragraph><Paragraph TextAlignment=""Left"">Address: 1-2-3 Example Street, Sample City 100-0000</Paragraph><Paragraph TextAlignment=""Left"">Phone: (012)-345-6789</Paragraph><Paragraph TextAlignment=""Left"">Date: {0}</Paragraph><Paragraph TextAlignment=""Left"">Document Name: Inventory Sheet</Paragraph><Table><TableRowGroup Name=""TblItem1s""><TableRow FontSize=""0.01"" Background=""#FF000000""><TableCell /></TableRow></TableRowGroup></Table>", DateTime.Now.ToString("MM/dd/yyyy hh:mm tt"));
+            return string.Format(@"<FlowDocument FontFamily=""Segoe UI"" FontSize=""12"" ColumnWidth=""500"" ColumnGap=""30"" Name=""FlowDoc"" xmlns=""http://schemas.microsoft.com/winfx/2006/xaml/presentation""><Paragraph TextAlignment=""Center"" FontSize=""15""><Bold><Underline FontSize=""12"">Corner Grocery Store</Underline></Bold></Paragraph><Paragraph TextAlignment=""Left"">Address: 1-2-3 Example Street, Sample City 100-0000</Paragraph><Paragraph TextAlignment=""Left"">Phone: (012)-345-6789</Paragraph><Paragraph TextAlignment=""Left"">Date: {0}</Paragraph><Paragraph TextAlignment=""Left"">Document Name: Inventory Sheet</Paragraph><Table><TableRowGroup Name=""TblItem1s""><TableRow FontSize=""0.01"" Background=""#FF000000""><TableCell /></TableRow></TableRowGroup></Table>", DateTime.Now.ToString("MM/dd/yyyy hh:mm tt"));
         }
 
         // Returns end of flow document
@@ -159,7 +159,7 @@ namespace TelteNo.Reporting
         // Returns start of flow document
         private string GetStart()
         {
-            return "<FlowDocument FontFamily=\"Seogue UI\" FontSize=\"12\" MaxPageWidth=\"196.53543307086613\" Name=\"FL\" xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\">";
+            return "<FlowDocument FontFamily=\"Segoe UI\" FontSize=\"12\" MaxPageWidth=\"196.53543307086613\" Name=\"FL\" xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\">";
         }
 
         

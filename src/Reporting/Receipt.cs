@@ -239,7 +239,7 @@ namespace TelteNo.Reporting
         // Returns start of flow document
         private string GetStart()
         {
-            return "<FlowDocument FontFamily=\"Seogue UI\" FontSize=\"12\" MaxPageWidth=\"196.53543307086613\" Name=\"FL\" xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\">";
+            return "<FlowDocument FontFamily=\"Segoe UI\" FontSize=\"12\" MaxPageWidth=\"196.53543307086613\" Name=\"FL\" xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\">";
         }
     }
 }
