@@ -37,15 +37,13 @@ namespace TelteNo.Windows
                 case PageType.PRODUCT:
                     MainFrame.Content = new PageProduct();
                     break;
-                case PageType.INVENTORY:
-                    MainFrame.Content = new PageInventory();
-                    break;
                 case PageType.EXPENSE:
                     MainFrame.Content = new PageExpense();
                     break;
                 case PageType.REFUND:
                     MainFrame.Content = new PageRefunds();
                     break;
+                case PageType.INVENTORY:
                 case PageType.DEFAULT:
                     MainFrame.Content = new PageInventory();
                     break;
